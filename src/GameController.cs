@@ -139,7 +139,6 @@ public class GameController : MonoBehaviour {
 		yield return new WaitForSeconds(1);
 		failedPanel.SetActive (true);
 		Time.timeScale = 0;
-		ToKillEnemy = 0;
 		isplayerDead = false;
 		oncefail = false;
 		ShowAd ();

@@ -532,7 +532,7 @@ public class MainMenuController : MonoBehaviour {
 	public Image loadingImage1;
 	public bool twice;
 	/// <summary>
-	/// Fills in about one second, then swaps to the level selection panel once.
+	/// Fills in about one second, then swaps to the level selection panel.
 	/// </summary>
 	public void LevelsLoading()
 	{
@@ -547,7 +547,7 @@ public class MainMenuController : MonoBehaviour {
 				loadingText.text =  "Downloading new levels";
 			}
 
-		} else if(!once)
+		} else
 		{
 			levelsLoadingPanel.SetActive(false);
 			levelSelectionPanel.SetActive(true);
