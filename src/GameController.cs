@@ -165,6 +165,7 @@ public class GameController : MonoBehaviour {
 	{
 		audSound.GetComponent<AudioSource>().Play();
 		Time.timeScale=1;
+		AudioListener.pause=false;
 		Application.LoadLevel ("Main");
 	}
 
@@ -172,6 +173,7 @@ public class GameController : MonoBehaviour {
 	{
 		audSound.GetComponent<AudioSource>().Play ();
 		Time.timeScale=1;
+		AudioListener.pause=false;
 		Application.LoadLevel("Main");
 	}
 
@@ -213,12 +215,11 @@ public class GameController : MonoBehaviour {
 
 	void CehckLevls()
 	{
+		int unlocked = PlayerPrefs.GetInt("UnlockedLevels");
 	
 		
 		if (Application.loadedLevelName == "01")
 		{
-			// The count is overwritten, not maxed, so replaying an earlier level lowers saved
-			// progress.
 			PlayerPrefs.SetInt("UnlockedLevels",1);
 			
 
@@ -327,6 +328,8 @@ public class GameController : MonoBehaviour {
 			PlayerPrefs.SetInt("UnlockedLevels",19);
 
 		}
+		// Replaying an earlier level keeps the progress already earned.
+		PlayerPrefs.SetInt("UnlockedLevels",Mathf.Max(unlocked,PlayerPrefs.GetInt("UnlockedLevels")));
 
 	}
 

@@ -136,9 +136,8 @@ public class SplashScreen : MonoBehaviour
 				}
 			}
 
-			// Loads once when the wait ends, so in load-first mode the level is loaded a second
-			// time.
-			if (ready) {
+			// Loads once when the fade-out ends; load-first mode has already loaded.
+			if (ready && alpha < 0 && splashType == SplashType.FadeOutThenLoadNextLevel) {
 				
 				Application.LoadLevel(levelToLoad);
 				ready = false;

@@ -16,7 +16,7 @@ public class yooeffect1 : MonoBehaviour {
 	void Start () 
 	{
 
-		if (gameObject)
+		if (!noaddbtn)
 		{
 			noaddbtn = gameObject;
 		}

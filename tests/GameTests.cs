@@ -66,14 +66,14 @@ public class GameTests : IDisposable
 		Assert.Equal("Main", Application.loadedLevelName);
 		Assert.True(cam != null && Script<SplashScreen>() != null);
 		Assert.True(cam.GetComponent<AudioListener>() == null && cam.GetComponent<GUILayer>() == null);
-		Do("wait 2.5");
+		Assert.DoesNotContain("Loaded scene", Do("wait 2.5"));
 		Assert.True(cam == null && Script<SplashScreen>() == null);
 	}
 
 	[Fact]
-	public void SplashInFadeThenLoadModeLoadsTheMenuWhenTheWaitEnds()
+	public void SplashInFadeThenLoadModeLoadsTheMenuWhenTheFadeOutEnds()
 	{
-		Start("", "set SplashScreen.splashType FadeOutThenLoadNextLevel", "wait 2.1");
+		Start("", "set SplashScreen.splashType FadeOutThenLoadNextLevel", "wait 3.7");
 		Assert.Equal(0, Application.loadedLevel);
 		Do("wait 0.2");
 		Assert.Equal("Main", Application.loadedLevelName);
@@ -247,6 +247,9 @@ public class GameTests : IDisposable
 		Assert.Equal(1, Pref("UnlockedLevels"));
 		Assert.Equal(0, Time.timeScale);
 		Assert.Contains("Unity Ads", printed);
+		PlayerPrefs.SetInt("UnlockedLevels", 3);
+		Do("click Restart", "set GameController.ToKillEnemy 5", "wait 2.1");
+		Assert.Equal(3, Pref("UnlockedLevels"));
 	}
 
 	[Fact]
@@ -313,6 +316,7 @@ public class GameTests : IDisposable
 			Assert.True(click.isPlaying && Time.timeScale == 1);
 			Assert.Equal(level, Application.loadedLevelName);
 		}
+		Assert.False(AudioListener.pause);
 		Do("key Alpha1", "wait 11.2", "click Pause", "click Home");
 		Assert.True(Application.loadedLevelName == "Main" && Time.timeScale == 1);
 	}
