@@ -116,7 +116,7 @@ public class GameController : MonoBehaviour {
 		yield return new WaitForSeconds(2);
 		// Progress is saved before the panel shows, so quitting from the win panel keeps the
 		// unlock.
-		CehckLevls ();
+		CheckLevels ();
 	if(PlayerPrefs.GetInt("isMusic")==1)
 		{
 			AudioListener.pause=true;
@@ -213,7 +213,7 @@ public class GameController : MonoBehaviour {
 
 	//Level Checker
 
-	void CehckLevls()
+	void CheckLevels()
 	{
 		int unlocked = PlayerPrefs.GetInt("UnlockedLevels");
 	
