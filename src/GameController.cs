@@ -47,9 +47,6 @@ public class GameController : MonoBehaviour {
 		{
 			audSound.GetComponent<AudioSource>().enabled=true;
 		}
-		for (int i = 0; i < 3; i++) 
-		{
-		}
 
 		// Muting every AudioSource found at Start only covers sources already in the scene at that
 		// moment.

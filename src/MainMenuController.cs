@@ -541,7 +541,7 @@ public class MainMenuController : MonoBehaviour {
 		if (loadingImage.fillAmount < 1) 
 		{
 
-			loadingImage.fillAmount +=Time.deltaTime/1;
+			loadingImage.fillAmount +=Time.deltaTime;
 			if(loadingImage.fillAmount>0.5f)
 			{
 				loadingText.text =  "Downloading new levels";

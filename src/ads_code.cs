@@ -126,11 +126,10 @@ public class ads_code : MonoBehaviour
 
     void onInterstitialEvent(string eventName, string msg)
     {
-        var admb = admob.Admob.Instance();
         if (eventName == admob.AdmobEvent.onAdClosed)
         {
             // Reloading on close keeps an interstitial ready for the next request.
-            admb.loadInterstitial();
+            admob.Admob.Instance().loadInterstitial();
         }
 
     }
@@ -271,7 +270,7 @@ public class ads_code : MonoBehaviour
             // AdMob interstitial and shows nothing this call.
             if (Advertisement.IsReady())
             {
-                UnityEngine.Advertisements.Advertisement.Show();
+                Advertisement.Show();
             }
 
             else if (isLoaded)

@@ -19,10 +19,10 @@ public class checkFail : MonoBehaviour {
 
 		// Readiness is polled every frame, so the button appears as soon as an ad loads.
 		if (Advertisement.IsReady () && Advertisement.isInitialized) {
-			btn.interactable = (true);
+			btn.interactable = true;
 			btn.gameObject.SetActive (true);
 		} else {
-			btn.interactable = (false);
+			btn.interactable = false;
 			btn.gameObject.SetActive (false);
 			Advertisement.Initialize ("YOUR_UNITY_ADS_GAME_ID");
 		}
