@@ -33,7 +33,7 @@ namespace UnityEngine.Advertisements
 namespace admob
 {
 	public delegate void AdmobEventHandler(string eventName, string msg);
-	public enum AdmobGender { UNKNOWN, MALE, FEMALE }
+	public enum AdmobGender { MALE }
 	public enum AdPosition { TOP_CENTER, BOTTOM_CENTER }
 	public enum AdSize { Banner }
 
@@ -84,7 +84,7 @@ namespace admob
 namespace AudienceNetwork
 {
 	public delegate void FBInterstitialAdBridgeCallback();
-	public enum AdPosition { CUSTOM, TOP, BOTTOM }
+	public enum AdPosition { }
 	public class AdView { }
 
 	public class InterstitialAd

@@ -335,7 +335,7 @@ namespace UnityEngine
 		public const int NeverSleep = -1;
 	}
 
-	public enum ScreenOrientation { Portrait, LandscapeLeft }
+	public enum ScreenOrientation { }
 
 	public class AudioSource : Behaviour
 	{
